@@ -45,10 +45,11 @@ namespace OBMEVAN.MachinesManager
                     STD_Comm.OnConnected -= new STDDevComm.ConnectedEventHandler(STD_Comm_OnConnected);
                     STD_Comm.OnDisconnected -= new STDDevComm.DisconnectedEventHandler(STD_Comm_OnDisconnected);
                     STD_Comm.OnEnrollFinger -= new STDDevComm.EnrollFingerEventHandler(STD_Comm_OnEnrollFinger);
+                    STD_Comm.OnHIDNum -= new STDDevComm.HIDNumEventHandler(STD_Comm_OnHIDNum);
                 }
                 STD_Comm = new STDDevComm(dev);
 
-                // The same seven handlers must be attached to every new instance, because each one
+                // The same eight handlers must be attached to every new instance, because each one
                 // is detached from the previous instance above.
                 STD_Comm.OnAlarm += new STDDevComm.AlarmEventHandler(STD_Comm_OnAlarm);
                 STD_Comm.OnAttTransaction += new STDDevComm.AttTransactionEventHandler(STD_Comm_OnAttTransaction);
@@ -57,6 +58,7 @@ namespace OBMEVAN.MachinesManager
                 STD_Comm.OnConnected += new STDDevComm.ConnectedEventHandler(STD_Comm_OnConnected);
                 STD_Comm.OnDisconnected += new STDDevComm.DisconnectedEventHandler(STD_Comm_OnDisconnected);
                 STD_Comm.OnEnrollFinger += new STDDevComm.EnrollFingerEventHandler(STD_Comm_OnEnrollFinger);
+                STD_Comm.OnHIDNum += new STDDevComm.HIDNumEventHandler(STD_Comm_OnHIDNum);
 
                 return true;
             }
@@ -1615,7 +1617,7 @@ namespace OBMEVAN.MachinesManager
 
             int ret = RET_SUCCESS;
 
-            ret = STD_Comm.SetUserFPTemplate(lstTemplate);
+            ret = STD_Comm.SetUserFPTemplate(lstTemplate.ConvertAll(Template2DevTemplate));
             if (ret < RET_SUCCESS)
                 return ret;
 

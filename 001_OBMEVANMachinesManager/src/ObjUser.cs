@@ -1,0 +1,19 @@
+namespace OBMEVAN.Data.Model.PullSDK
+{
+    /// <summary>
+    /// A user as the terminal holds it. Group is the program's group id as text; StartTime and
+    /// EndTime are dates as yyyyMMdd, or empty.
+    /// </summary>
+    public class ObjUser
+    {
+        public string Id;
+        public string Pin;
+        public string Name;
+        public string Password;
+        public string CardNo;
+        public int Privilege;
+        public string Group;
+        public string StartTime;
+        public string EndTime;
+    }
+}

@@ -288,7 +288,9 @@ public class STDDevServerTests
         Assert.Equal(0, terminal.Users["1"].Privilege);
 
         terminal.Verify("1", 0, 0);
-        terminal.TimeZones[5] = "x";
+        Dictionary<int, Dictionary<int, string>> map;
+        int holidayZone;
+        server.STD_SetTimeZone(new List<AccTimeseg> { Segment(4, 8, 17) }, out map, out holidayZone);
         Assert.Equal(0, server.STD_ClearKeeperData());
         Assert.Empty(terminal.Users);
         Assert.Empty(terminal.Records);
@@ -408,20 +410,25 @@ public class STDDevServerTests
     public void UploadsTimeZonesUsersZonesHolidaysAndDoorGroups()
     {
         DateTime day = new DateTime(2026, 10, 1);
+        AccTimeseg segment = Segment(4, 8, 17);
+        segment.sunday_end1 = segment.sunday_start1;
+        segment.monday_start2 = day.AddHours(18);
+        segment.monday_end2 = day.AddHours(20);
         string office = string.Concat(System.Linq.Enumerable.Repeat("08001700", 7));
         Connected().STD_SetUserInfo(new List<UserInfo> { User(1, "Ann") }, new Dictionary<int, int>());
         Assert.Equal(0, server.STD_SetUserTimeZone(new List<ObjUserAuthorize> { new ObjUserAuthorize { Pin = "1", AuthTimeSegId = 4 } },
-            new List<AccTimeseg> { Segment(4, 8, 17) }, new List<AccHolidays> { new AccHolidays { start_date = day, end_date = day } },
+            new List<AccTimeseg> { segment }, new List<AccHolidays> { new AccHolidays { start_date = day, end_date = day } },
             new List<AccDoor> { new AccDoor { lock_active_id = 4, opendoor_type = 6 } }));
 
-        Assert.Equal(new[] { 1, 2, 3 }, terminal.TimeZones.Keys);
-        Assert.Equal(new[] { "00002359000023590000235900002359000023590000235900002359", office, office }, terminal.TimeZones.Values);
-        Assert.Equal(new[] { 2 }, terminal.Users["1"].Zones);
-        Assert.Equal((day, day, 3), terminal.Holidays[1]);
+        Assert.Equal(new[] { 1, 2, 3, 4 }, terminal.TimeZones.Keys);
+        Assert.Equal(new[] { "00002359000023590000235900002359000023590000235900002359", "00000000" + office.Substring(8),
+            "0000000018002000" + office.Substring(16).Replace("08001700", "00000000"), office }, terminal.TimeZones.Values);
+        Assert.Equal(new[] { 2, 3 }, terminal.Users["1"].Zones);
+        Assert.Equal((day, day, 4), terminal.Holidays[1]);
         for (int group = 1; group <= 5; group++)
         {
             Assert.Equal(6, terminal.Groups[group].VerifyStyle);
-            Assert.Equal(new[] { 2, 0, 0 }, terminal.Groups[group].Zones);
+            Assert.Equal(new[] { 2, 3, 0 }, terminal.Groups[group].Zones);
         }
 
         Dictionary<int, Dictionary<int, string>> map;
@@ -463,24 +470,26 @@ public class STDDevServerTests
         Dictionary<int, int> groupMap;
         int holidayZone;
         List<AccTimeseg> segments = new List<AccTimeseg>();
-        for (int i = 0; i < 50; i++)
+        for (int i = 0; i < 49; i++)
             segments.Add(Segment(100 + i, 8, 17));
         Connected();
-        Assert.Throws<ArgumentException>(() => server.STD_SetTimeZone(segments, out map, out holidayZone));
-        segments.RemoveAt(0);
         Assert.Throws<ArgumentException>(() => server.STD_SetUserTimeZone(new List<ObjUserAuthorize>(), segments, new List<AccHolidays> { new AccHolidays() }, null));
         Assert.Empty(terminal.TimeZones);
+        segments.RemoveAt(0);
+        Assert.Equal(0, server.STD_SetTimeZone(segments, out map, out holidayZone));
+        Assert.Equal(50, terminal.TimeZones.Count);
 
         List<AccMorecardGroup> groups = new List<AccMorecardGroup>();
         for (int i = 0; i < 10; i++)
             groups.Add(new AccMorecardGroup { comb_id = i, group_id = i % 4 });
         Assert.Throws<ArgumentException>(() => server.STD_SetUnlockGroup(groups, out groupMap));
-        groups.RemoveAt(0);
-        Assert.Equal(0, server.STD_SetUnlockGroup(groups, out groupMap));
+        groups[0].comb_id = 1;
         groups.Add(new AccMorecardGroup { comb_id = 1, group_id = 9 });
-        terminal.UnlockGroups.Clear();
         Assert.Throws<ArgumentException>(() => server.STD_SetUnlockGroup(groups, out groupMap));
         Assert.Empty(terminal.UnlockGroups);
+        groups.RemoveAt(10);
+        Assert.Equal(0, server.STD_SetUnlockGroup(groups, out groupMap));
+        Assert.Equal(9, terminal.UnlockGroups.Count);
     }
 
     private List<ObjRTLogInfo> Poll()

@@ -11,7 +11,7 @@ namespace OBMEVAN.Data.DBUtility
     /// the environment variables OBMEVAN_DB_PROVIDER (SqlClient, the default, or Npgsql) and
     /// OBMEVAN_DB_CONNECTION.
     /// </summary>
-    public abstract class DbHelperSQL
+    public static class DbHelperSQL
     {
         private static DbProviderFactory Factory
         {

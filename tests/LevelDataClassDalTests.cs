@@ -27,7 +27,8 @@ public class LevelDataClassDalTests
         Run("INSERT INTO acc_levelset (id, level_name, level_timeseg_id) VALUES ($1, $2, $3)", 1, "Main door", 1);
         Run("INSERT INTO USERINFO (USERID, Badgenumber, Name, CardNo) VALUES ($1, $2, $3, $4)", 1, "101", "Ann", "5001");
         Run("INSERT INTO USERINFO (USERID, Badgenumber, Name, CardNo) VALUES ($1, $2, $3, $4)", 2, "102", "Bob", "5002");
-        Run("INSERT INTO acc_levelset_emp (id, acclevelset_id, employee_id) VALUES (1, 1, 1), (2, 1, 2), (3, 9, 1), (4, 1, 9)");
+        Run("INSERT INTO acc_levelset_emp (id, acclevelset_id, employee_id) VALUES ($1, $2, $3), ($4, $5, $6), ($7, $8, $9), ($10, $11, $12)",
+            1, 1, 1, 2, 1, 2, 3, 9, 1, 4, 1, 9);
 
         ILevelDataClass dal = new LevelDataClassDal();
         DataRow[] rows = dal.GetList().Tables[0].Select("", "id");

@@ -1,8 +1,8 @@
 namespace OBMEVAN.Data.Model.PullSDK
 {
     /// <summary>
-    /// A user as the terminal holds it. Group is the program's group id as text; StartTime and
-    /// EndTime are dates as yyyyMMdd, or empty.
+    /// A user as the terminal holds it. Group is a group id as text: the program's when sent, the
+    /// terminal's when read. StartTime and EndTime are dates as yyyyMMdd, or empty.
     /// </summary>
     public class ObjUser
     {

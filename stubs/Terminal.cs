@@ -73,13 +73,14 @@ namespace TerminalStandIn
         }
 
         /// <summary>
-        /// A user verifies: the terminal keeps an attendance record, stamped with its clock.
+        /// A user verifies: the terminal keeps an attendance record, stamped with its clock. Refused
+        /// says that the terminal refused the verification (outside the user's time zone, say).
         /// </summary>
-        public void Verify(string pin, int verifyMethod, int state, int workCode = 0)
+        public void Verify(string pin, int verifyMethod, int state, int workCode = 0, bool refused = false)
         {
             Records.Add(new TerminalRecord { Pin = pin, Time = Clock, VerifyMethod = verifyMethod, State = state, WorkCode = workCode });
             Queue("Verify", pin, int.Parse(pin));
-            Queue("Attendance", pin, verifyMethod, state, workCode);
+            Queue("Attendance", pin, verifyMethod, state, workCode, refused ? 1 : 0);
         }
 
         public void FailVerify()
@@ -148,9 +149,9 @@ namespace TerminalStandIn
     }
 
     /// <summary>
-    /// Kind is Attendance (Values: verify method, state, work code), Verify (user id, -1 when it
-    /// failed), Door (event code), Alarm (type, user, verified), Card (number), FingerFeature (score)
-    /// or EnrollFinger (finger, result, template length).
+    /// Kind is Attendance (Values: verify method, state, work code, 1 when refused), Verify (user
+    /// id, -1 when it failed), Door (event code), Alarm (type, user, verified), Card (number),
+    /// FingerFeature (score) or EnrollFinger (finger, result, template length).
     /// </summary>
     public class TerminalEvent
     {

@@ -544,6 +544,17 @@ public class STDDevServerTests
         Assert.Equal(verifyType, Assert.Single(Poll()).VerifyType);
     }
 
+    [Fact]
+    public void ReportsARefusedVerificationAsInvalidTimezone()
+    {
+        Connected().STD_StartMonitor();
+        terminal.Verify("2", 0, 0, 0, true);
+        terminal.Verify("1", 0, 0);
+        List<ObjRTLogInfo> logs = Poll();
+        Assert.Equal(new object[] { "2", EventType.INVALID_TIMEZONE, "1", EventType.VERIFY_BY_PASSWORD },
+            new object[] { logs[0].Pin, logs[0].EType, logs[1].Pin, logs[1].EType });
+    }
+
     [Theory]
     [InlineData(1, DoorState.Open, EventType.DOOR_OPEN_CARD_OR_FIRST_CARD)]
     [InlineData(4, DoorState.Open, EventType.DOOR_OPEN)]

@@ -841,7 +841,7 @@ namespace OBMEVAN.MachinesManager
                 {
                     case "Attendance":
                         if (OnAttTransaction != null)
-                            OnAttTransaction(item.Pin, 0, v[1], v[0], item.Time.Year, item.Time.Month, item.Time.Day, item.Time.Hour, item.Time.Minute, item.Time.Second, v[2]);
+                            OnAttTransaction(item.Pin, v[3], v[1], v[0], item.Time.Year, item.Time.Month, item.Time.Day, item.Time.Hour, item.Time.Minute, item.Time.Second, v[2]);
                         break;
                     case "Verify":
                         if (OnVerify != null)

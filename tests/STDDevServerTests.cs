@@ -601,6 +601,7 @@ public class STDDevServerTests
         terminal.PoweredOn = false;
         int errorNo = 0;
         Assert.Empty(server.GetRTLogs(ref errorNo));
+        Assert.True(errorNo < 0);
         terminal.PoweredOn = true;
         Assert.False(server.IsConnected);
     }

@@ -2226,6 +2226,7 @@ namespace OBMEVAN.MachinesManager
             {
                 Disconnect();
 
+                errorNo = ret;
                 SysLogServer.WriteLog("RaiseRTEvent Failed");
                 return lstRealtime;
             }
@@ -2373,7 +2374,7 @@ namespace OBMEVAN.MachinesManager
             mRTLog.WarningStatus = "";
             mRTLog.CardNo = CardNumber.ToString();
 
-            OnRTEvent(mRTLog);
+            OnRTEvent?.Invoke(mRTLog);
         }
 
         void STD_Comm_OnDisconnected()
@@ -2394,7 +2395,7 @@ namespace OBMEVAN.MachinesManager
             mRTLog.VerifyType = "200";
             mRTLog.WarningStatus = "";
 
-            OnRTEvent(mRTLog);
+            OnRTEvent?.Invoke(mRTLog);
         }
 
         void STD_Comm_OnConnected()
@@ -2415,7 +2416,7 @@ namespace OBMEVAN.MachinesManager
             mRTLog.VerifyType = "200";
             mRTLog.WarningStatus = "";
 
-            OnRTEvent(mRTLog);
+            OnRTEvent?.Invoke(mRTLog);
         }
 
         void STD_Comm_OnDoor(int eventCode)
@@ -2459,7 +2460,7 @@ namespace OBMEVAN.MachinesManager
             mRTLog.VerifyType = "200";
             mRTLog.WarningStatus = "";
 
-            OnRTEvent(mRTLog);
+            OnRTEvent?.Invoke(mRTLog);
         }
 
         void STD_Comm_OnAlarm(int AlarmType, int EnrollNumber, int Verified)
@@ -2496,7 +2497,7 @@ namespace OBMEVAN.MachinesManager
                     mRTLog.EType = EventType.ALARM_BY_ILLEGALLY_OPENING_DOOR;
                     break;
             }
-            OnRTEvent(mRTLog);
+            OnRTEvent?.Invoke(mRTLog);
         }
 
         void STD_Comm_OnAttTransaction(string EnrollNumber, int IsInValid, int AttState, int VerifyMethod, int Year, int Month, int Day, int Hour, int Minute,
@@ -2548,7 +2549,7 @@ namespace OBMEVAN.MachinesManager
                 }
             }
             mRTLog.WarningStatus = "";
-            OnRTEvent(mRTLog);
+            OnRTEvent?.Invoke(mRTLog);
         }
 
         private void STD_Comm_OnVerify(int UserID)
@@ -2571,7 +2572,7 @@ namespace OBMEVAN.MachinesManager
             mRTLog.VerifyType = "200";
             mRTLog.WarningStatus = "";
 
-            OnRTEvent(mRTLog);
+            OnRTEvent?.Invoke(mRTLog);
         }
 
         private void STD_Comm_OnEnrollFinger(string EnrollNumber, int FingerIndex, int ActionResult, int TemplateLength)

@@ -15,6 +15,6 @@ export OBMEVAN_DB_CONNECTION="Host=127.0.0.1;Port=$port;Username=obmevan;Passwor
 if ! sql "SELECT 1 FROM pg_database WHERE datname = :'name'" | grep -q 1; then
     as_postgres createdb -p "$port" -O obmevan obmevan
     PGPASSWORD=obmevan psql -h 127.0.0.1 -p "$port" -U obmevan -d obmevan -q -v ON_ERROR_STOP=1 \
-        -f 002_OBMEVANDataSqlDbDAL/src/schema.sql
+        -f OBMEVAN.Data.SqlDbDAL/src/schema.sql
 fi
 exec "$@"

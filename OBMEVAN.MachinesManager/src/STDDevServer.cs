@@ -1563,42 +1563,42 @@ namespace OBMEVAN.MachinesManager
             ret = RET_SUCCESS;
 
 
-            List<ObjTemplateV10> UserList;
+            List<ObjTemplateV10> TemplateList;
 
             // Each entry is mapped like STD_GetUserFpTemplate. The same Base64 data is stored in
             // TempPlate and in the field chosen by FPVersion.
-            ret = STD_Comm.GetAllUserFPTemplate(out UserList);
+            ret = STD_Comm.GetAllUserFPTemplate(out TemplateList);
             if (ret < RET_SUCCESS)
                 return ret;
 
-            Template userInfo;
-            ObjTemplateV10 userItem;
-            for (int i = 0; i < UserList.Count; i++)
+            Template template;
+            ObjTemplateV10 stdTemplate;
+            for (int i = 0; i < TemplateList.Count; i++)
             {
-                userItem = UserList[i];
+                stdTemplate = TemplateList[i];
 
-                userInfo = new Template();
-                userInfo.FINGERID = (int)userItem.FingerID;
-                userInfo.Flag = (short)(userItem.Valid == ValidType.NormalFinger ? 1 : 
-                    userItem.Valid == ValidType.DuressFinger ? 3 : 0);
-                userInfo.Valid = userInfo.Flag;
+                template = new Template();
+                template.FINGERID = (int)stdTemplate.FingerID;
+                template.Flag = (short)(stdTemplate.Valid == ValidType.NormalFinger ? 1 : 
+                    stdTemplate.Valid == ValidType.DuressFinger ? 3 : 0);
+                template.Valid = template.Flag;
                 
-                userInfo.TempPlate = Convert.FromBase64String(userItem.Template);
+                template.TempPlate = Convert.FromBase64String(stdTemplate.Template);
 
                 int fpVersion = STD_Comm.Device.FPVersion;
                 if (fpVersion == 10)
                 {
-                    userInfo.TEMPLATE4 = Convert.FromBase64String(userItem.Template);
+                    template.TEMPLATE4 = Convert.FromBase64String(stdTemplate.Template);
                 }
                 else
                 {
-                    userInfo.TEMPLATE3 = Convert.FromBase64String(userItem.Template);
+                    template.TEMPLATE3 = Convert.FromBase64String(stdTemplate.Template);
                 }
                 
 
-                userInfo.Pin = userItem.Pin;
+                template.Pin = stdTemplate.Pin;
 
-                lstTemplate.Add(userInfo);
+                lstTemplate.Add(template);
             }
 
 
@@ -1675,17 +1675,17 @@ namespace OBMEVAN.MachinesManager
 
             ret = RET_SUCCESS;
 
-            List<ObjFaceTemp> UserList;
+            List<ObjFaceTemp> FaceList;
 
-            ret = STD_Comm.GetAllUserFaceTemplate(out UserList);
+            ret = STD_Comm.GetAllUserFaceTemplate(out FaceList);
             if (ret < RET_SUCCESS)
                 return ret;
 
             FaceTemp aFace;
             ObjFaceTemp objFace;
-            for (int i = 0; i < UserList.Count; i++)
+            for (int i = 0; i < FaceList.Count; i++)
             {
-                objFace = UserList[i];
+                objFace = FaceList[i];
 
                 aFace = new FaceTemp();
                 aFace.ActiveTime = objFace.ActiveTime;

@@ -922,12 +922,12 @@ namespace OBMEVAN.MachinesManager
 
             // Inverse of the shift in STD_GetDoorParam. 1 becomes 0 and 2 becomes 1, while 0 (and
             // any other value below 1) becomes 2.
-            int senserType = objDoorParam.door_sensor_status - 1;
-            senserType = senserType < 0 ? 2 : senserType;
+            int sensorType = objDoorParam.door_sensor_status - 1;
+            sensorType = sensorType < 0 ? 2 : sensorType;
 
 
             // Each write replaces ret, so only the result of the last write is returned.
-            ret = STD_Comm.SetSysOption("DSM", senserType.ToString());
+            ret = STD_Comm.SetSysOption("DSM", sensorType.ToString());
 
             ret = STD_Comm.SetSysOption("ODD", objDoorParam.sensor_delay.ToString());
             ret = STD_Comm.SetSysOption("MasterState", objDoorParam.readerIOState.ToString());
@@ -2026,7 +2026,7 @@ namespace OBMEVAN.MachinesManager
                 int[] tzIds;
                 int thirdTZId = 0;
                 int secondTZId = 0;
-                int fristTZId = 0;
+                int firstTZId = 0;
                 int i = 0;
                 tzIds = new int[(ddic[lstDoor[0].lock_active_id]).Keys.Count];
                 ddic[lstDoor[0].lock_active_id].Keys.CopyTo(tzIds, 0);
@@ -2037,7 +2037,7 @@ namespace OBMEVAN.MachinesManager
                     switch (i)
                     {
                         case 0:
-                            fristTZId = tzIds[i];
+                            firstTZId = tzIds[i];
                             break;
                         case 1:
                             secondTZId = tzIds[i];
@@ -2048,11 +2048,11 @@ namespace OBMEVAN.MachinesManager
                     }
                 }
                 // Groups 1 to 5 all get the same setting. Only the result for group 5 is checked.
-                ret = STD_Comm.SetGroup(1, lstDoor[0].opendoor_type, false, fristTZId, secondTZId, thirdTZId);
-                ret = STD_Comm.SetGroup(2, lstDoor[0].opendoor_type, false, fristTZId, secondTZId, thirdTZId);
-                ret = STD_Comm.SetGroup(3, lstDoor[0].opendoor_type, false, fristTZId, secondTZId, thirdTZId);
-                ret = STD_Comm.SetGroup(4, lstDoor[0].opendoor_type, false, fristTZId, secondTZId, thirdTZId);
-                ret = STD_Comm.SetGroup(5, lstDoor[0].opendoor_type, false, fristTZId, secondTZId, thirdTZId);
+                ret = STD_Comm.SetGroup(1, lstDoor[0].opendoor_type, false, firstTZId, secondTZId, thirdTZId);
+                ret = STD_Comm.SetGroup(2, lstDoor[0].opendoor_type, false, firstTZId, secondTZId, thirdTZId);
+                ret = STD_Comm.SetGroup(3, lstDoor[0].opendoor_type, false, firstTZId, secondTZId, thirdTZId);
+                ret = STD_Comm.SetGroup(4, lstDoor[0].opendoor_type, false, firstTZId, secondTZId, thirdTZId);
+                ret = STD_Comm.SetGroup(5, lstDoor[0].opendoor_type, false, firstTZId, secondTZId, thirdTZId);
 
                 if (ret < RET_SUCCESS)
                     return ret;

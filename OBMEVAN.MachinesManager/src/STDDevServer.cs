@@ -110,7 +110,7 @@ namespace OBMEVAN.MachinesManager
             if (STD_Comm != null)
             {
                 STD_Comm.Disconnect();
-                return 0;
+                return RET_SUCCESS;
             }
             return ErrNotInitialized;
         }
@@ -126,7 +126,7 @@ namespace OBMEVAN.MachinesManager
 
         public int CancelAlarm()
         {
-            return 0;
+            return RET_SUCCESS;
         }
 
         public int OpenDoor(DoorType doorType, int time)
@@ -1610,7 +1610,7 @@ namespace OBMEVAN.MachinesManager
         {
             // An empty or null list returns 0 before the initialization check, so nothing is sent.
             if (lstTemplate == null || lstTemplate.Count <= 0)
-                return 0;
+                return RET_SUCCESS;
 
             if (STD_Comm == null)
                 return ErrNotInitialized;
@@ -2168,7 +2168,7 @@ namespace OBMEVAN.MachinesManager
             // SetUnlockGroup fails.
             dicPullGroupId_StdGroupId = dicPullGroupId_StdGroupId_Temp;
             ret = STD_Comm.SetUnlockGroup(dicUnlockGroup, dicMCGroupId_UnlockGroupId, dicPullGroupId_StdGroupId);
-            if (ret < 0)
+            if (ret < RET_SUCCESS)
                 return ret;
 
             return ret;
@@ -2289,7 +2289,7 @@ namespace OBMEVAN.MachinesManager
         /// </summary>
         public int STD_StartMonitor()
         {
-            int ret = 0;
+            int ret = RET_SUCCESS;
             lock (this)
             {
                 if (OnRTEvent == null)
@@ -2348,7 +2348,7 @@ namespace OBMEVAN.MachinesManager
                     lstRTLogs = null;
                 }
             }
-            return 0;
+            return RET_SUCCESS;
         }
 
         void STD_Comm_OnHIDNum(int CardNumber)

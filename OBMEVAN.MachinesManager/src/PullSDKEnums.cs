@@ -39,8 +39,8 @@ namespace OBMEVAN.Data.Model.PullSDK
     }
 
     /// <summary>
-    /// How a user was verified. The real-time handlers also report 4 for a card and 200 for an
-    /// event that is no verification.
+    /// How a user was verified. The real-time handlers also report 200 for an event that is no
+    /// verification.
     /// </summary>
     public enum VERIFY_MODE
     {

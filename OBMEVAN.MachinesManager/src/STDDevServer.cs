@@ -2370,7 +2370,7 @@ namespace OBMEVAN.MachinesManager
             mRTLog.IP = STD_Comm.Device.IP;
             mRTLog.Pin = "";
             mRTLog.StatusInfo = "";
-            mRTLog.VerifyType = "4";
+            mRTLog.VerifyType = ((int)VERIFY_MODE.CARD_TYPE).ToString();
             mRTLog.WarningStatus = "";
             mRTLog.CardNo = CardNumber.ToString();
 

@@ -2000,7 +2000,7 @@ namespace OBMEVAN.MachinesManager
             int HolidayTZId;
             Dictionary<int, Dictionary<int, string>> ddic;
             allTZCount = GetSTDAloneSDKTimeZoneDic(lstTimeZone, out ddic,
-                (lstHoliday == null || lstHoliday.Count <= 0) ? false : true, out HolidayTZId);
+                lstHoliday != null && lstHoliday.Count > 0, out HolidayTZId);
             // The device holds at most 50 zones, counting the 24/7 and holiday entries. The upload
             // fails with an exception before anything is sent.
             if (allTZCount > 50)

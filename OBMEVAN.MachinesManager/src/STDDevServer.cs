@@ -1998,8 +1998,8 @@ namespace OBMEVAN.MachinesManager
             int allTZCount = 0;
 
             int HolidayTZId;
-            Dictionary<int, Dictionary<int, string>> ddic;
-            allTZCount = GetSTDAloneSDKTimeZoneDic(lstTimeZone, out ddic,
+            Dictionary<int, Dictionary<int, string>> dicTimeZone;
+            allTZCount = GetSTDAloneSDKTimeZoneDic(lstTimeZone, out dicTimeZone,
                 lstHoliday != null && lstHoliday.Count > 0, out HolidayTZId);
             // The device holds at most 50 zones, counting the 24/7 and holiday entries. The upload
             // fails with an exception before anything is sent.
@@ -2007,11 +2007,11 @@ namespace OBMEVAN.MachinesManager
             {
                 throw new ArgumentException(ShowMsgInfos.GetInfo("TimeZonesOutOfCount", "时间段数量最多50组"));
             }
-            ret = STD_Comm.SetTimeZone(ddic);
+            ret = STD_Comm.SetTimeZone(dicTimeZone);
             if (ret < RET_SUCCESS)
                 return ret;
 
-            ret = STD_Comm.SetUserTimeZone(lstAuthorize, ddic);
+            ret = STD_Comm.SetUserTimeZone(lstAuthorize, dicTimeZone);
             if (ret < RET_SUCCESS)
                 return ret;
 
@@ -2021,15 +2021,15 @@ namespace OBMEVAN.MachinesManager
 
             // Group settings are only written when the first door's lock_active_id maps to a known
             // segment.
-            if (lstDoor != null && lstDoor.Count > 0 && ddic.ContainsKey(lstDoor[0].lock_active_id))
+            if (lstDoor != null && lstDoor.Count > 0 && dicTimeZone.ContainsKey(lstDoor[0].lock_active_id))
             {
                 int[] tzIds;
                 int thirdTZId = 0;
                 int secondTZId = 0;
                 int firstTZId = 0;
                 int i = 0;
-                tzIds = new int[(ddic[lstDoor[0].lock_active_id]).Keys.Count];
-                ddic[lstDoor[0].lock_active_id].Keys.CopyTo(tzIds, 0);
+                tzIds = new int[(dicTimeZone[lstDoor[0].lock_active_id]).Keys.Count];
+                dicTimeZone[lstDoor[0].lock_active_id].Keys.CopyTo(tzIds, 0);
                 // Only the first three device zones of that segment are used; any others are
                 // ignored. Missing ones stay 0.
                 for (i = 0; i < tzIds.Length; i++)
